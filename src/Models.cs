@@ -33,7 +33,7 @@ public sealed class ProjectionRow
     /// Negative amounts show in parentheses and zero shows as a dash; the invariant culture keeps
     /// the dollar sign and separators fixed whatever the machine locale.
     /// </summary>
-    private static string Money(decimal value) => value.ToString("$#,0.00;($#,0.00);-", CultureInfo.InvariantCulture);
+    internal static string Money(decimal value) => value.ToString("$#,0.00;($#,0.00);-", CultureInfo.InvariantCulture);
 }
 
 public enum AnalysisMode

@@ -18,6 +18,7 @@ public static class UiFactory
     /// The range is symmetric, so negative amounts such as shortages can be entered.
     /// </summary>
     public static NumericUpDown MoneyBox(decimal maximum=100000000m)=>new(){ DecimalPlaces=2,ThousandsSeparator=true,Maximum=maximum,Minimum=-maximum,Font=new Font("Segoe UI",10), Dock=DockStyle.Fill, Margin=new Padding(0,0,12,8)};
+    public static ComboBox Picker(params object[] items){ComboBox box=new(){DropDownStyle=ComboBoxStyle.DropDownList,Font=new Font("Segoe UI",10),Dock=DockStyle.Fill,Margin=new Padding(0,0,12,8)};box.Items.AddRange(items);return box;}
     public static Button PrimaryButton(string text)=>new(){ Text=text,AutoSize=true,Height=38,Padding=new Padding(14,4,14,4),FlatStyle=FlatStyle.Flat,BackColor=Accent,ForeColor=Color.White,Font=new Font("Segoe UI",9.5F,FontStyle.Bold),Cursor=Cursors.Hand, Margin=new Padding(0,0,8,0),FlatAppearance={BorderSize=0}};
     public static Button SecondaryButton(string text)=>new(){ Text=text,AutoSize=true,Height=38,Padding=new Padding(14,4,14,4),FlatStyle=FlatStyle.Flat,BackColor=Color.White,ForeColor=Navy,Font=new Font("Segoe UI",9.5F,FontStyle.Bold),Cursor=Cursors.Hand, Margin=new Padding(0,0,8,0),FlatAppearance={BorderColor=Border}};
     public static Panel Card()=>new(){ BackColor=Color.White, Padding=new Padding(18),Margin=new Padding(0,0,0,14), Dock=DockStyle.Top, AutoSize=true};
@@ -27,11 +28,12 @@ public static class UiFactory
         Panel scroll=new(){ Dock=DockStyle.Fill,AutoScroll=true,BackColor=Canvas}; Panel host=new(){BackColor=Canvas,Location=Point.Empty}; scroll.Controls.Add(host);
         // Docking is cleared because Layout places each section with SetBounds, which docking
         // would override.
-        foreach(Control section in sections){section.Dock=DockStyle.None;host.Controls.Add(section);}
+        foreach(Control section in sections){section.Dock=DockStyle.None;host.Controls.Add(section);section.VisibleChanged+=(_,_)=>Layout();}
         // Sections are stacked top-down at their own heights with a 14 px gap, at least 760 px
         // wide. E.g. heights 200 and 300 give y = 0 and 214, and a host height of 528.
+        // Hidden sections take no room, and showing or hiding one stacks them again.
         void Layout()
-        {int width=Math.Max(760,scroll.ClientSize.Width-SystemInformation.VerticalScrollBarWidth-10);int y=0;foreach(Control section in sections){section.SetBounds(0,y,width,section.Height);y+=section.Height+14;}host.Size=new Size(width,Math.Max(1,y));scroll.AutoScrollMinSize=host.Size;}
+        {int width=Math.Max(760,scroll.ClientSize.Width-SystemInformation.VerticalScrollBarWidth-10);int y=0;foreach(Control section in sections.Where(x=>x.Visible)){section.SetBounds(0,y,width,section.Height);y+=section.Height+14;}host.Size=new Size(width,Math.Max(1,y));scroll.AutoScrollMinSize=host.Size;}
         // Layout runs now, on every resize, and once more after the handle exists, because
         // ClientSize is only final then; BeginInvoke defers that pass until the window has its
         // real size.

@@ -1,0 +1,13 @@
+using System.Windows.Forms;
+
+namespace RESPAEscrowAnalysisPro;
+
+internal static class Program
+{
+    [STAThread]
+    private static void Main()
+    {
+        Application.EnableVisualStyles();
+        Application.Run(new MainForm());
+    }
+}
