@@ -46,10 +46,11 @@ public sealed class MainForm : Form
         var footer = UiFactory.ActionFooter();
         footer.Dock = DockStyle.Bottom;
         footer.Height = 64;
-        footer.ColumnCount = 5;
+        footer.ColumnCount = 6;
         foreach (var (button, action) in new (Button, Action)[]
         {
             (UiFactory.PrimaryButton("Calculate"), Calculate),
+            (UiFactory.SecondaryButton("Remove disbursement"), RemoveDisbursement),
             (UiFactory.SecondaryButton("New"), NewAnalysis),
             (UiFactory.SecondaryButton("Reset history"), ResetHistory),
             (UiFactory.SecondaryButton("Open"), () => Pick(new OpenFileDialog(), Open)),
@@ -94,6 +95,14 @@ public sealed class MainForm : Form
             + $"Deficiency {Money(result.Deficiency)}    Shortage {Money(result.Shortage)}    Surplus {Money(result.Surplus)}";
         var status = result.Deficiency > 0m ? SummaryStatus.Deficiency : result.Shortage > 0m ? SummaryStatus.Shortage : SummaryStatus.Surplus;
         StatusLabel.Text = $"Status: {status}";
+    }
+
+    internal void RemoveDisbursement()
+    {
+        if (ProjectedInput.CurrentRow is { IsNewRow: false } row)
+        {
+            ProjectedInput.Rows.Remove(row);
+        }
     }
 
     internal void NewAnalysis() => ShowInputs(AnalysisMode.Annual, AnnualDisclosureData.CreateStarter());

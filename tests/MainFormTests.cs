@@ -25,6 +25,9 @@ public class MainFormTests
         form.StartingBalanceBox.Value = 500m;
         form.HistoryInput.Rows[2].Cells[2].Value = "300";
         AddTaxAndInsurance(form);
+        form.ProjectedInput.Rows.Add("May", "50", "Removed");
+        form.ProjectedInput.CurrentCell = form.ProjectedInput.Rows[2].Cells[1];
+        form.RemoveDisbursement();
         form.Calculate();
 
         Assert.Equal(new[] { "December", "$250.00", "-", "", "$3,200.00" }, Cells(form.HistoryGrid.Rows[11]));
