@@ -26,11 +26,11 @@ public static class EscrowCalculator
         {
             // An item with a month outside 1 to 12 is booked to January or December instead of
             // being dropped.
-            var zeroBased = Math.Clamp(item.Month, 1, 12) - 1;
-            monthlyOut[zeroBased] += item.Amount;
+            var monthIndex = Math.Clamp(item.Month, 1, 12) - 1;
+            monthlyOut[monthIndex] += item.Amount;
             if (!string.IsNullOrWhiteSpace(item.Description))
             {
-                descriptions[zeroBased].Add(item.Description.Trim());
+                descriptions[monthIndex].Add(item.Description.Trim());
             }
         }
 
