@@ -51,6 +51,6 @@ public static class UiFactory
     public static DataGridView Grid()
     {
         // EnableHeadersVisualStyles must be false, or the navy header colours are ignored.
-        DataGridView grid=new(){ Dock=DockStyle.Fill,BackgroundColor=Color.White,BorderStyle=BorderStyle.FixedSingle,GridColor=Border,RowHeadersVisible=false,AllowUserToResizeRows=false,AutoSizeColumnsMode=DataGridViewAutoSizeColumnsMode.Fill,SelectionMode=DataGridViewSelectionMode.FullRowSelect,MultiSelect=false,Font=new Font("Segoe UI",9.5F),ColumnHeadersHeight=36,RowTemplate={Height=31},EnableHeadersVisualStyles=false,ColumnHeadersDefaultCellStyle={BackColor=Navy,ForeColor=Color.White,Font=new Font("Segoe UI",9.5F,FontStyle.Bold)},AlternatingRowsDefaultCellStyle={BackColor=Color.FromArgb(248,250,252)}}; return grid;
+        return new(){ Dock=DockStyle.Fill,BackgroundColor=Color.White,BorderStyle=BorderStyle.FixedSingle,GridColor=Border,RowHeadersVisible=false,AllowUserToResizeRows=false,AutoSizeColumnsMode=DataGridViewAutoSizeColumnsMode.Fill,SelectionMode=DataGridViewSelectionMode.FullRowSelect,MultiSelect=false,Font=new Font("Segoe UI",9.5F),ColumnHeadersHeight=36,RowTemplate={Height=31},EnableHeadersVisualStyles=false,ColumnHeadersDefaultCellStyle={BackColor=Navy,ForeColor=Color.White,Font=new Font("Segoe UI",9.5F,FontStyle.Bold)},AlternatingRowsDefaultCellStyle={BackColor=Color.FromArgb(248,250,252)}};
     }
 }
